@@ -19,7 +19,7 @@ namespace SKL
 
 		public static string getSource()
 		{
-			return @"" + Form1.TextStringCompiled + @"\"";
+			return @"" + Form1.TextStringCompiled + @""";
 		var lines = data.split(""x"");
  		
  		document.ScreenWidth=lines[5].length-1;
