@@ -8,8 +8,7 @@ namespace SKL
 		public Test()
 		{
 			InitializeComponent();
-			string data = getSource();
-			webBrowser1.DocumentText = data;
+			webBrowser1.DocumentText = getSource();
 		}
 
 		private void Test_Load(object sender, EventArgs e)
@@ -19,7 +18,7 @@ namespace SKL
 
 		public static string getSource()
 		{
-			return @"" + Form1.TextStringCompiled + @""";
+			return Form1.TextStringCompiled + @""";
 		var lines = data.split(""x"");
  		
  		document.ScreenWidth=lines[5].length-1;
